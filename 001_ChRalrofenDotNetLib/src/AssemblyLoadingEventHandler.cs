@@ -1,0 +1,9 @@
+using System.Security.Policy;
+
+namespace Ch.Ralrofen.DotNetLib
+{
+    /// <summary>
+    /// Handler for the event AssemblyLoading
+    /// </summary>
+    public delegate void AssemblyLoadingEventHandler(object sender, AssemblyLoadingEventArgs e);
+}
