@@ -4,7 +4,7 @@ using ExceptionProvider = Ch.Ralrofen.DotNetLib.ExceptionProvider;
 using System.Resources;
 using System.Reflection;
 
-using Ch.Ralrofen.DotNetLib.PlugInManager;
+using static Ch.Ralrofen.DotNetLib.PlugInManager;
 
 using PlugInAlreadyLoadedException = Ch.Ralrofen.DotNetLib.PlugInManager.PlugInAlreadyLoadedException;
 

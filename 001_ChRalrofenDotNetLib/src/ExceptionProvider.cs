@@ -1,6 +1,6 @@
 using System;
 
-using Ch.Ralrofen.DotNetLib.PlugInManager;
+using static Ch.Ralrofen.DotNetLib.PlugInManager;
 
 using PlugInAlreadyLoadedException = Ch.Ralrofen.DotNetLib.PlugInManager.PlugInAlreadyLoadedException;
 
