@@ -103,11 +103,12 @@ namespace Ch.Ralrofen.DotNetLib
 		private static IntPtr FindActiveWindowHandle(int processID)
 		{
 			EnumWindowsDelegate enumWindowsDelegateObj = new EnumWindowsDelegate(ProcessWindowHandles);
+			// hWndActiveWindow is static, so it is reset before each search; when no window is
+			// found, zero is returned rather than a handle from an earlier search.
+			hWndActiveWindow = IntPtr.Zero;
 			// The delegate object is held in a local until EnumWindows returns, which keeps it
 			// from being collected during the callbacks.
 			EnumWindows(enumWindowsDelegateObj, (IntPtr)processID); 
-			// hWndActiveWindow is static and is never reset, so when no window is found a handle
-			// from an earlier search is returned.
 			return hWndActiveWindow;			
 		}
 
