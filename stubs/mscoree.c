@@ -12,7 +12,6 @@
 #include <string.h>
 #include <openssl/bn.h>
 #include <openssl/evp.h>
-#include <openssl/objects.h>
 #include <openssl/rsa.h>
 
 typedef int32_t BOOL;

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.PortableExecutable;
 using Ch.Ralrofen.DotNetLib;
@@ -24,7 +25,7 @@ namespace Ch.Ralrofen.Tests
 			byte[] image = File.ReadAllBytes(library.Location);
 			using (PEReader reader = new PEReader(new MemoryStream(image)))
 			{
-				SectionHeader[] sections = System.Linq.Enumerable.ToArray(reader.PEHeaders.SectionHeaders);
+				SectionHeader[] sections = reader.PEHeaders.SectionHeaders.ToArray();
 				File.WriteAllBytes(copy, image);
 				Assert.True(services.VerifySignature(copy));
 				image[sections[sections.Length - 1].PointerToRawData] ^= 1;
