@@ -11,7 +11,7 @@ namespace Ch.Ralrofen.Tests
 	public class PlugInManagerTests
 	{
 		/// <summary>
-		/// A new folder with the given plug-in files, copied from beside the tests, and a file that is no assembly.
+		/// Fills a folder, made if need be, with the given plug-in files, copied from beside the tests, and a file that is no assembly.
 		/// </summary>
 		private static string MakeFolder(string folder, params string[] files)
 		{
@@ -114,7 +114,7 @@ namespace Ch.Ralrofen.Tests
 			PlugInManager manager = new PlugInManager(folder, typeof(IPlugIn));
 			Assert.Equal(0, manager.GetCount());
 
-			File.Copy(Path.Combine(AppContext.BaseDirectory, "PlugIns.dll"), Path.Combine(folder, "PlugIns.dll"));
+			MakeFolder(folder, "PlugIns.dll");
 			manager.Refresh();
 			Assert.Equal(3, manager.GetCount());
 		}
