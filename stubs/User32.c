@@ -2,6 +2,7 @@
  * Stand-in for the Windows desktop library User32.dll, built as libUser32.dll.so for
  * InstanceChecker on Linux: a desktop with no top-level windows. EnumWindows calls back for no
  * window, and the other functions answer as Windows does for a window that does not exist.
+ * DestroyIcon frees an icon of the shell32 stand-in, which is a libgdiplus image.
  */
 #include <stdint.h>
 
@@ -40,4 +41,11 @@ BOOL SetForegroundWindow(void *hWnd)
 {
 	(void)hWnd;
 	return 0;
+}
+
+int GdipDisposeImage(void *image);
+
+BOOL DestroyIcon(void *hIcon)
+{
+	return hIcon != 0 && GdipDisposeImage(hIcon) == 0;
 }

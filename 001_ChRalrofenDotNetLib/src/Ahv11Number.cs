@@ -192,6 +192,12 @@ namespace Ch.Ralrofen.DotNetLib
 		public static string CreateValue(string part)
 		{
 			string check = GetChecksum(part).ToString();
+			// A remainder of 1 gives check digit 10, which no one-character check digit can hold:
+			// such a prefix has no valid AHV number.
+			if (check.Length != 1)
+			{
+				throw ExceptionProvider.GetException(ExceptionCreator.InvalidAhvPart, part, "part");
+			}
 			return part + check;
 		}
 

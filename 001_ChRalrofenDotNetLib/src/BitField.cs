@@ -191,7 +191,7 @@ namespace Ch.Ralrofen.DotNetLib
 		/// Highest index first, the reverse of Parse's reading order, so Parse(x.ToString())
 		/// rebuilds the same bits.
 		/// </summary>
-		public string ToString()
+		public override string ToString()
 		{
 			StringBuilder object_OUT = new StringBuilder(this.bitarray.Length);
 

@@ -24,13 +24,19 @@ namespace Ch.Ralrofen.DotNetLib
 			if (handle == IntPtr.Zero)
 				return null;
 
-			// The returned Icon wraps the native handle taken from the structure.
-			return System.Drawing.Icon.FromHandle(shfi.hIcon);
+			// FromHandle does not own the shell's handle, so the returned Icon is a copy and the
+			// handle is destroyed here.
+			Icon icon = (Icon)System.Drawing.Icon.FromHandle(shfi.hIcon).Clone();
+			DestroyIcon(shfi.hIcon);
+			return icon;
 		}
 
 		#region SHGetFileInfo dll
 		[DllImport("shell32.dll")]
 		private static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+
+		[DllImport("User32.dll")]
+		private static extern bool DestroyIcon(IntPtr hIcon);
 		#endregion
 
 		#region Strukturen

@@ -177,6 +177,10 @@ namespace Ch.Ralrofen.DotNetLib {
 		/// String-Repräsentation der ZSR im definierten Format.
 		/// </summary>
 		public string ToString(ZsrFormat format) {
+			// Like GetHashCode, an empty value from the parameterless constructor is used as it is.
+			if(!IsValid(this.Value)) {
+				return this.Value;
+			}
 			if(format == ZsrFormat.Narrow) {
 				return ToNarrow(this.Value);
 			}
@@ -268,7 +272,7 @@ namespace Ch.Ralrofen.DotNetLib {
 	/// </summary>
 	[Serializable]
 	public class EsrNumber {
-		private string esr;
+		private string esr = string.Empty;
 		
 		/// <summary>
 		/// Erstellt eine neue EsrNumber.

@@ -19,6 +19,10 @@ namespace Ch.Ralrofen.Tests
 			ArgumentOutOfRangeException e = Assert.Throws<ArgumentOutOfRangeException>(() => new Ahv11Number("123.45.678.114"));
 			Assert.Equal("value", e.ParamName);
 			Assert.StartsWith("123.45.678.114 is not a valid AHV number.", e.Message);
+
+			// ... + 1*3+3*2 = 177, 177 % 11 = 1: check digit 10, so no number has this prefix
+			e = Assert.Throws<ArgumentOutOfRangeException>(() => Ahv11Number.CreateValue("123.45.678.13"));
+			Assert.Equal("part", e.ParamName);
 		}
 
 		[Theory]
@@ -71,6 +75,7 @@ namespace Ch.Ralrofen.Tests
 			Assert.Throws<FormatException>(() => EsrNumber.GetChecksum("1a"));
 			ArgumentOutOfRangeException e = Assert.Throws<ArgumentOutOfRangeException>(() => new EsrNumber("122"));
 			Assert.Equal("esr", e.ParamName);
+			Assert.True(new EsrNumber().Equals(new EsrNumber()));
 		}
 
 		[Fact]
@@ -90,6 +95,11 @@ namespace Ch.Ralrofen.Tests
 			FormatException e = Assert.Throws<FormatException>(() => new ZsrNumber("a123456"));
 			Assert.Equal("a123456 is not a valid ZSR number.", e.Message);
 			Assert.Throws<ArgumentNullException>(() => new ZsrNumber(null));
+
+			// A number made without a value is empty and equals only another empty one.
+			Assert.Equal("", new ZsrNumber().ToString());
+			Assert.True(new ZsrNumber().Equals(new ZsrNumber()));
+			Assert.False(new ZsrNumber() == narrow);
 		}
 	}
 }

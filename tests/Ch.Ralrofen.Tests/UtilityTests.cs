@@ -12,6 +12,7 @@ namespace Ch.Ralrofen.Tests
 		public void BitFieldParsesAndPrintsTheSameBits()
 		{
 			Assert.Equal("0110", BitField.Parse("0110").ToString());
+			Assert.Equal("bits 0110", $"bits {BitField.Parse("0110")}");
 			Assert.True(BitField.Parse("10")[1]);
 			Assert.Equal(new string('0', 29) + "101", BitField.FromInt32(5).ToString());
 			Assert.Throws<FormatException>(() => BitField.Parse("012"));
