@@ -79,10 +79,10 @@ namespace Ch.Ralrofen.DotNetLib
 		/// </summary>
 		public static BitField FromInt32(int initvalue)
 		{
-			BitField object_OUT = new BitField();
-			object_OUT.bitarray = new BitArray(new int[] { initvalue });
+			BitField field = new BitField();
+			field.bitarray = new BitArray(new int[] { initvalue });
 
-			return object_OUT;
+			return field;
 		}
 		/// <summary>
 		/// Reads the text right to left, so "110" gives index 0 false, index 1 and 2 true. Empty
@@ -91,25 +91,25 @@ namespace Ch.Ralrofen.DotNetLib
 		/// </summary>
 		public static BitField Parse(string text)
 		{
-			BitField object_OUT = new BitField();
-			object_OUT.bitarray = new BitArray(text.Length);
+			BitField field = new BitField();
+			field.bitarray = new BitArray(text.Length);
 
 			for (int i = 0; i < text.Length; i++)
 			{
-				string @string = text.Substring((text.Length - 1) - i, 1);
-				if (@string == "1")
+				string digit = text.Substring((text.Length - 1) - i, 1);
+				if (digit == "1")
 				{
-					object_OUT.bitarray[i] = true;
+					field.bitarray[i] = true;
 				}
-				else if (@string == "0")
+				else if (digit == "0")
 				{
-					object_OUT.bitarray[i] = false;
+					field.bitarray[i] = false;
 				}
 				else
 					throw ExceptionProvider.GetException(ExceptionCreator.NoBooleanFormat);
 			}
 
-			return object_OUT;
+			return field;
 		}
 		#endregion
 
@@ -193,14 +193,14 @@ namespace Ch.Ralrofen.DotNetLib
 		/// </summary>
 		public override string ToString()
 		{
-			StringBuilder object_OUT = new StringBuilder(this.bitarray.Length);
+			StringBuilder builder = new StringBuilder(this.bitarray.Length);
 
 			for (int i = this.bitarray.Length - 1; i >= 0; i--)
 			{
-				object_OUT.Append(this.bitarray[i] == true ? '1' : '0');
+				builder.Append(this.bitarray[i] == true ? '1' : '0');
 			}
 
-			return object_OUT.ToString();
+			return builder.ToString();
 		}
 		public BitField Xor(BitField value)
 		{
