@@ -279,8 +279,7 @@ namespace Ch.Ralrofen.DotNetLib
 
 				// 197 % 11 is 10, so the check digit is (11 - 10) % 11 = 1. The outer modulo turns
 				// a remainder of 0 into 0 rather than 11.
-				int check = (11 - (sum % 11)) % 11;
-				return check;
+				return (11 - (sum % 11)) % 11;
 			}
 			catch (FormatException)
 			{

@@ -285,7 +285,7 @@ namespace Ch.Ralrofen.DotNetLib
             // operands would call this operator again and recurse without end. Two nulls are
             // equal, and a null and an object are not.
             if ((object)ahv1 == null) return (object)ahv2 == null;
-            return ahv1.Equals((object)ahv2);
+            return ahv1.Equals(ahv2);
         }
         public static bool operator != (Ahv13Number ahv1, Ahv13Number ahv2)
         {
@@ -297,7 +297,7 @@ namespace Ch.Ralrofen.DotNetLib
             // Delegates to Equals on the object, which accepts a string, so the result matches
             // comparing the string with Value. A null object equals only a null string.
             if ((object)ahv2 == null) return ahv1 == null;
-            return ahv2.Equals((object)ahv1);
+            return ahv2.Equals(ahv1);
         }
         public static bool operator != (String ahv1, Ahv13Number ahv2)
         {
@@ -308,7 +308,7 @@ namespace Ch.Ralrofen.DotNetLib
             // Mirror of the overload above with the operands swapped, so either order gives the
             // same answer.
             if ((object)ahv1 == null) return ahv2 == null;
-            return ahv1.Equals((object)ahv2);
+            return ahv1.Equals(ahv2);
         }
         public static bool operator != (Ahv13Number ahv1, String ahv2)
         {

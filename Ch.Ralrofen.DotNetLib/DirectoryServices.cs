@@ -143,7 +143,7 @@ namespace Ch.Ralrofen.DotNetLib
                 stringarr[count]=d.FullName;
                 count++;
             }
-            return (string[])stringarr;
+            return stringarr;
         }
         #endregion
 

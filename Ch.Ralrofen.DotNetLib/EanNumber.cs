@@ -196,7 +196,7 @@ namespace Ch.Ralrofen.DotNetLib
             // The object casts test references against null without calling this operator again.
             // Two nulls are equal.
             if ((object)ean1 == null) return (object)ean2 == null;
-            return ean1.Equals((object)ean2);
+            return ean1.Equals(ean2);
         }
         public static bool operator != (EanNumber ean1, EanNumber ean2)
         {
@@ -207,7 +207,7 @@ namespace Ch.Ralrofen.DotNetLib
             if ((object)ean2 == null) return ean1 == null;
             // Delegates to Equals, so a string matches when it equals Value. A null object matches
             // only a null string.
-            return ean2.Equals((object)ean1);
+            return ean2.Equals(ean1);
         }
         public static bool operator != (String ean1, EanNumber ean2)
         {
@@ -216,7 +216,7 @@ namespace Ch.Ralrofen.DotNetLib
         public static bool operator == (EanNumber ean1, String ean2)
         {
             if ((object)ean1 == null) return ean2 == null;
-            return ean1.Equals((object)ean2);
+            return ean1.Equals(ean2);
         }
         public static bool operator != (EanNumber ean1, String ean2)
         {
