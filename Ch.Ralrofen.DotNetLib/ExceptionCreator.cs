@@ -1,12 +1,8 @@
 using System;
-using ArgumentChecker = Ch.Ralrofen.DotNetLib.ArgumentChecker;
-using ExceptionProvider = Ch.Ralrofen.DotNetLib.ExceptionProvider;
 using System.Resources;
 using System.Reflection;
 
 using static Ch.Ralrofen.DotNetLib.PlugInManager;
-
-using PlugInAlreadyLoadedException = Ch.Ralrofen.DotNetLib.PlugInManager.PlugInAlreadyLoadedException;
 
 namespace Ch.Ralrofen.DotNetLib
 {

@@ -1,9 +1,5 @@
 using System;
 
-using static Ch.Ralrofen.DotNetLib.PlugInManager;
-
-using PlugInAlreadyLoadedException = Ch.Ralrofen.DotNetLib.PlugInManager.PlugInAlreadyLoadedException;
-
 namespace Ch.Ralrofen.DotNetLib
 {
 	/// <summary>

@@ -1,4 +1,3 @@
-using ArgumentChecker = Ch.Ralrofen.DotNetLib.ArgumentChecker;
 using System;
 
 namespace Ch.Ralrofen.DotNetLib	 
